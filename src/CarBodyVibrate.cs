@@ -1,0 +1,26 @@
+using System;
+using UnityEngine;
+using UnityScript;
+using UnityScript.Lang;
+
+[Serializable]
+public class CarBodyVibrate : MonoBehaviour
+{
+    public CarBodyVibrate()
+    {
+    }
+
+    public virtual void Start()
+    {
+    }
+
+    public virtual void FixedUpdate()
+    {
+        // Sets the local height to 0.8653848 plus a sine wobble of ±0.02 at 30 rad/s, so any Y
+        // offset set in the scene is overwritten each physics step.
+        float num = (float)0.8653848 + Mathf.Sin(Time.time * (float)30) * (float)0.02;
+        Vector3 vector = transform.localPosition;
+        float y = vector.y = num;
+        Vector3 localPosition = transform.localPosition = vector;
+    }
+}

@@ -1,0 +1,739 @@
+using System;
+using UnityEngine;
+using UnityScript;
+using UnityScript.Lang;
+
+[Serializable]
+public class CarController : MonoBehaviour
+{
+    private int sw;
+
+    private int sh;
+
+    private int Rp;
+
+    private int Lp;
+
+    public int Sp;
+
+    private int Bp;
+
+    private int HBp;
+
+    public WheelCollider WheelFL;
+
+    public WheelCollider WheelFR;
+
+    public WheelCollider WheelRL;
+
+    public WheelCollider WheelRR;
+
+    public Transform WheelFLTrans;
+
+    public Transform WheelFRTrans;
+
+    public Transform WheelRLTrans;
+
+    public Transform WheelRRTrans;
+
+    public Transform bodyUndeTr;
+
+    public float lowestSteerAtSpeed;
+
+    public float lowSpeedSteerAngel;
+
+    public float highSpeedSteerAngel;
+
+    public float decelerationSpeed;
+
+    public float maxTorque;
+
+    public float currentSpeed;
+
+    public float topSpeed;
+
+    public float maxReverseSpeed;
+
+    private bool braked;
+
+    public float maxBrakeTorque;
+
+    private float mySidewayFriction;
+
+    private float myForwardFriction;
+
+    private float slipSidewayFriction;
+
+    private float slipForwardFriction;
+
+    public int[] gearRatio;
+
+    public Texture2D speedoMeterDial;
+
+    public Texture2D speedoMeterPointer;
+
+    public GameObject spark;
+
+    public GameObject crashSound;
+
+    private float timerRolling;
+
+    public GameObject[] path;
+
+    private float beforeDistance;
+
+    public float currentDistance;
+
+    private float beforePath;
+
+    public int currentPath;
+
+    public bool runJudg;
+
+    private bool wrongWayON;
+
+    private float wrongWayTimer;
+
+    public int Laps;
+
+    private bool goalBeforeStay;
+
+    public GameObject GameControllerObj;
+
+    public GUIStyle labelStyle1;
+
+    public CarController()
+    {
+        lowestSteerAtSpeed = 50;
+        lowSpeedSteerAngel = 10;
+        highSpeedSteerAngel = 1;
+        decelerationSpeed = 40;
+        maxTorque = (float)30;
+        topSpeed = 150;
+        maxReverseSpeed = 50;
+        maxBrakeTorque = 50;
+    }
+
+    public virtual void Start()
+    {
+        sw = Screen.width;
+        sh = Screen.height;
+        // Scales the font with screen height from a 480-pixel base, e.g. 55 on a 480-high screen
+        // and 110 on 960.
+        labelStyle1.fontSize = 55 * sh / 480;
+        float y = (float)-1.03;
+        // Lowers the centre of mass (y = -1.03) and moves it forward (z = 0.5) so the car is
+        // harder to roll; each axis is written back separately because centerOfMass returns a
+        // copy.
+        Vector3 centerOfMass = rigidbody.centerOfMass;
+        float num = centerOfMass.y = y;
+        Vector3 vector = rigidbody.centerOfMass = centerOfMass;
+        float z = (float)0.5;
+        Vector3 centerOfMass1 = rigidbody.centerOfMass;
+        float num1 = centerOfMass1.z = z;
+        Vector3 vector1 = rigidbody.centerOfMass = centerOfMass1;
+        // Must run after the wheel colliders are set up, since it records the rear wheel's
+        // inspector stiffness as the value restored when the handbrake is released.
+        SetValues();
+        GameControllerObj = GameObject.Find("GameController");
+    }
+
+    public virtual void SetValues()
+    {
+        myForwardFriction = WheelRR.forwardFriction.stiffness;
+        mySidewayFriction = WheelRR.sidewaysFriction.stiffness;
+        slipForwardFriction = (float)0.04;
+        slipSidewayFriction = (float)0.08;
+    }
+
+    public virtual void FixedUpdate()
+    {
+        int num;
+        // On Android, input comes only from touch zones; on every other OS it comes from the arrow
+        // keys plus z (throttle), x (reverse) and c (handbrake).
+        if (!SystemInfo.operatingSystem.Contains("Android"))
+        {
+            if (Input.GetKey("right"))
+            {
+                num = 1;
+            }
+            else
+            {
+                num = 0;
+            }
+            Rp = num;
+            if (Input.GetKey("left"))
+            {
+                num = 1;
+            }
+            else
+            {
+                num = 0;
+            }
+            Lp = num;
+            if (Input.GetKey("z"))
+            {
+                num = 1;
+            }
+            else
+            {
+                num = 0;
+            }
+            Sp = num;
+            if (Input.GetKey("x"))
+            {
+                num = 1;
+            }
+            else
+            {
+                num = 0;
+            }
+            Bp = num;
+            if (Input.GetKey("c"))
+            {
+                num = 1;
+            }
+            else
+            {
+                num = 0;
+            }
+            HBp = num;
+        }
+        else
+        {
+            // Flags are cleared every step, so a zone counts as pressed only while a touch is on
+            // it.
+            Lp = 0;
+            Rp = 0;
+            Sp = 0;
+            Bp = 0;
+            HBp = 0;
+            // Touch zones cover the lower quarter of the screen: left sixth steers left, second
+            // sixth steers right, right sixth throttles, and the sixth before it is handbrake.
+            // Reverse is the right sixth between one quarter and one half of the height. A touch
+            // exactly on a boundary falls in no zone, because the checks use strict comparisons.
+            for (num = 0; num < Input.touchCount; num = num + 1)
+            {
+                if (Input.touchCount > 0)
+                {
+                    if (Input.GetTouch(num).position.x < (float)(sw / 6))
+                    {
+                        if (Input.GetTouch(num).position.y < (float)(sh / 4))
+                        {
+                            Lp = 1;
+                        }
+                    }
+                }
+                if (Input.touchCount > 0)
+                {
+                    if (Input.GetTouch(num).position.x > (float)(sw / 6))
+                    {
+                        if (Input.GetTouch(num).position.x < (float)(sw * 2 / 6))
+                        {
+                            if (Input.GetTouch(num).position.y < (float)(sh / 4))
+                            {
+                                Rp = 1;
+                            }
+                        }
+                    }
+                }
+                if (Input.touchCount > 0)
+                {
+                    if (Input.GetTouch(num).position.x > (float)(sw * 5 / 6))
+                    {
+                        if (Input.GetTouch(num).position.y < (float)(sh / 4))
+                        {
+                            Sp = 1;
+                        }
+                    }
+                }
+                if (Input.touchCount > 0)
+                {
+                    if (Input.GetTouch(num).position.x > (float)(sw * 5 / 6))
+                    {
+                        if (Input.GetTouch(num).position.y < (float)(sh * 2 / 4))
+                        {
+                            if (Input.GetTouch(num).position.y > (float)(sh / 4))
+                            {
+                                Bp = 1;
+                            }
+                        }
+                    }
+                }
+                if (Input.touchCount > 0)
+                {
+                    if (Input.GetTouch(num).position.x > (float)(sw * 4 / 6))
+                    {
+                        if (Input.GetTouch(num).position.x < (float)(sw * 5 / 6))
+                        {
+                            if (Input.GetTouch(num).position.y < (float)(sh / 4))
+                            {
+                                HBp = 1;
+                            }
+                        }
+                    }
+                }
+            }
+        }
+        // In game modes 2 to 5, player input is overridden with full throttle and no steering or
+        // braking.
+        int gameMode = (int)(((GameController)GameControllerObj.transform.root.GetComponent(typeof(GameController))).gameMode);
+        switch (gameMode)
+        {
+            case 2:
+            case 3:
+            case 4:
+            case 5:
+            {
+                Lp = 0;
+                Rp = 0;
+                Sp = 1;
+                Bp = 0;
+                HBp = 0;
+                break;
+            }
+        }
+        // Control runs before HandBrake, so when the handbrake is held its zeroed motor torque
+        // replaces whatever Control set this step.
+        Control();
+        HandBrake();
+        ReRolling();
+    }
+
+    public virtual void Update()
+    {
+        // rpm / 60 * 360 gives degrees per second; multiplied by deltaTime it gives this frame's
+        // spin, e.g. 120 rpm at 0.02 s is 14.4°.
+        WheelFLTrans.Rotate(WheelFL.rpm / 60 * 360 * Time.deltaTime, (float)0, (float)0);
+        WheelFRTrans.Rotate(WheelFR.rpm / 60 * 360 * Time.deltaTime, (float)0, (float)0);
+        WheelRLTrans.Rotate(WheelRL.rpm / 60 * 360 * Time.deltaTime, (float)0, (float)0);
+        WheelRRTrans.Rotate(WheelRR.rpm / 60 * 360 * Time.deltaTime, (float)0, (float)0);
+        // Subtracting the mesh's Z euler angle offsets the steer yaw against the spin already
+        // applied to the mesh.
+        float num = WheelFL.steerAngle - WheelFLTrans.localEulerAngles.z;
+        Vector3 localEulerAngles = WheelFLTrans.localEulerAngles;
+        float y = localEulerAngles.y = num;
+        Vector3 vector = WheelFLTrans.localEulerAngles = localEulerAngles;
+        float num1 = WheelFR.steerAngle - WheelFRTrans.localEulerAngles.z;
+        Vector3 localEulerAngles1 = WheelFRTrans.localEulerAngles;
+        float num2 = localEulerAngles1.y = num1;
+        Vector3 vector1 = WheelFRTrans.localEulerAngles = localEulerAngles1;
+        WheelPosition();
+        EngineSound();
+        RunJudging();
+    }
+
+    public virtual void Control()
+    {
+        // The speed figure comes from the rear-left wheel only, so wheelspin or a locked wheel
+        // distorts it. It is rounded to whole units, which the gear table and speedometer use.
+        currentSpeed = 6 * WheelRL.radius * WheelRL.rpm * 60 / 1000;
+        currentSpeed = Mathf.Round(currentSpeed);
+        // Drive torque is applied only below topSpeed, above -maxReverseSpeed and with the
+        // handbrake off; otherwise the rear wheels coast with zero torque. If both throttle and
+        // reverse are held, reverse wins because it is assigned second.
+        if (currentSpeed < topSpeed && -maxReverseSpeed < currentSpeed && !braked)
+        {
+            if (Sp == 1)
+            {
+                WheelRL.motorTorque = maxTorque;
+                WheelRR.motorTorque = maxTorque;
+            }
+            if (Bp == 1)
+            {
+                WheelRL.motorTorque = -maxTorque;
+                WheelRR.motorTorque = -maxTorque;
+            }
+        }
+        else
+        {
+            WheelRL.motorTorque = (float)0;
+            WheelRR.motorTorque = (float)0;
+        }
+        // With no throttle or reverse input, a small rear brake torque acts as engine braking.
+        if (Sp == 0 && Bp == 0)
+        {
+            WheelRL.brakeTorque = decelerationSpeed;
+            WheelRR.brakeTorque = decelerationSpeed;
+        }
+        else
+        {
+            WheelRL.brakeTorque = (float)0;
+            WheelRR.brakeTorque = (float)0;
+        }
+        // Steering lock fades from lowSpeedSteerAngel at rest to highSpeedSteerAngel at
+        // lowestSteerAtSpeed m/s and beyond, since Lerp clamps. With the defaults, 25 m/s gives
+        // 5.5°.
+        float num = rigidbody.velocity.magnitude / lowestSteerAtSpeed;
+        float num1 = Mathf.Lerp(lowSpeedSteerAngel, highSpeedSteerAngel, num);
+        // Right takes priority when both steering inputs are pressed.
+        if (Rp == 1)
+        {
+            num1 = num1 * (float)1;
+        }
+        else
+        {
+            if (Lp == 1)
+            {
+                num1 = num1 * (float)-1;
+            }
+            else
+            {
+                num1 = (float)0;
+            }
+        }
+        WheelFL.steerAngle = num1;
+        WheelFR.steerAngle = num1;
+    }
+
+    public virtual void WheelPosition()
+    {
+        RaycastHit raycastHit = default(RaycastHit);
+        Vector3 point = default(Vector3);
+        // The mesh sits one radius above the ground hit; with no hit inside radius + suspension
+        // travel, it hangs at full suspension extension.
+        if (Physics.Raycast(WheelFL.transform.position, -WheelFL.transform.up, out raycastHit, WheelFL.radius + WheelFL.suspensionDistance))
+        {
+            point = raycastHit.point + WheelFL.transform.up * WheelFL.radius;
+        }
+        else
+        {
+            point = WheelFL.transform.position - WheelFL.transform.up * WheelFL.suspensionDistance;
+        }
+        WheelFLTrans.transform.position = point;
+        if (Physics.Raycast(WheelFR.transform.position, -WheelFR.transform.up, out raycastHit, WheelFR.radius + WheelFR.suspensionDistance))
+        {
+            point = raycastHit.point + WheelFR.transform.up * WheelFR.radius;
+        }
+        else
+        {
+            point = WheelFR.transform.position - WheelFR.transform.up * WheelFR.suspensionDistance;
+        }
+        WheelFRTrans.transform.position = point;
+        if (Physics.Raycast(WheelRL.transform.position, -WheelRL.transform.up, out raycastHit, WheelRL.radius + WheelRL.suspensionDistance))
+        {
+            point = raycastHit.point + WheelRL.transform.up * WheelRL.radius;
+        }
+        else
+        {
+            point = WheelRL.transform.position - WheelRL.transform.up * WheelRL.suspensionDistance;
+        }
+        WheelRLTrans.transform.position = point;
+        if (Physics.Raycast(WheelRR.transform.position, -WheelRR.transform.up, out raycastHit, WheelRR.radius + WheelRR.suspensionDistance))
+        {
+            point = raycastHit.point + WheelRR.transform.up * WheelRR.radius;
+        }
+        else
+        {
+            point = WheelRR.transform.position - WheelRR.transform.up * WheelRR.suspensionDistance;
+        }
+        WheelRRTrans.transform.position = point;
+        // The under-body object follows the rear-right wheel, because point still holds its
+        // position here.
+        bodyUndeTr.transform.position = point;
+    }
+
+    public virtual void HandBrake()
+    {
+        bool vvalue = true;
+        if (HBp == 1)
+        {
+            braked = true;
+        }
+        else
+        {
+            braked = false;
+        }
+        if (braked == vvalue)
+        {
+            WheelFL.brakeTorque = maxBrakeTorque;
+            WheelFR.brakeTorque = maxBrakeTorque;
+            WheelRL.motorTorque = (float)0;
+            WheelRR.motorTorque = (float)0;
+            // Above 1 m/s the rear wheels get low stiffness so the car slides. Near standstill
+            // stiffness is 1, so the car does not creep while stopped.
+            if (rigidbody.velocity.magnitude > 1)
+            {
+                SetSlip(slipForwardFriction, slipSidewayFriction);
+            }
+            else
+            {
+                SetSlip((float)1, (float)1);
+            }
+        }
+        else
+        {
+            WheelFL.brakeTorque = (float)0;
+            WheelFR.brakeTorque = (float)0;
+            SetSlip(myForwardFriction, mySidewayFriction);
+        }
+    }
+
+    /// <summary>
+    /// Only the rear wheels are changed; WheelFrictionCurve is a struct, so each one is modified
+    /// and then assigned back.
+    /// </summary>
+    public virtual void SetSlip(float currentForwardFriction, float currentSidewayFriction)
+    {
+        float num = currentForwardFriction;
+        WheelFrictionCurve forwardFriction = WheelRR.forwardFriction;
+        float num1 = forwardFriction.stiffness = num;
+        WheelFrictionCurve wheelFrictionCurve = WheelRR.forwardFriction = forwardFriction;
+        float num2 = currentForwardFriction;
+        WheelFrictionCurve wheelFrictionCurve1 = WheelRL.forwardFriction;
+        float num3 = wheelFrictionCurve1.stiffness = num2;
+        WheelFrictionCurve forwardFriction1 = WheelRL.forwardFriction = wheelFrictionCurve1;
+        float num4 = currentSidewayFriction;
+        WheelFrictionCurve wheelFrictionCurve2 = WheelRR.sidewaysFriction;
+        float num5 = wheelFrictionCurve2.stiffness = num4;
+        WheelFrictionCurve sidewaysFriction = WheelRR.sidewaysFriction = wheelFrictionCurve2;
+        float num6 = currentSidewayFriction;
+        WheelFrictionCurve wheelFrictionCurve3 = WheelRL.sidewaysFriction;
+        float num7 = wheelFrictionCurve3.stiffness = num6;
+        WheelFrictionCurve sidewaysFriction1 = WheelRL.sidewaysFriction = wheelFrictionCurve3;
+    }
+
+    public virtual void EngineSound()
+    {
+        int n = 0;
+        // Finds the first gear whose threshold is above the current speed. gearRatio must be
+        // ascending and its last entry must exceed the top reachable speed; otherwise n equals
+        // Length and gearRatio[n] is out of range.
+        int[] numArray = gearRatio;
+        while (n < numArray.Length)
+        {
+            if (gearRatio[n] > currentSpeed)
+            {
+                break;
+            }
+            n = n + 1;
+        }
+        float single = 0;
+        float single1 = 0;
+        if (n != 0)
+        {
+            single = gearRatio[n - 1];
+        }
+        else
+        {
+            single = 0;
+        }
+        single1 = gearRatio[n];
+        // Pitch rises from 1 to 2 across each gear band, e.g. between 40 and 80 a speed of 60
+        // gives pitch 1.5.
+        float single2 = (Mathf.Abs(currentSpeed) - single) / (single1 - single) + 1;
+        audio.pitch = single2;
+    }
+
+    public virtual void OnGUI()
+    {
+        bool flag = true;
+        if (wrongWayON == flag && currentSpeed > 2)
+        {
+            GUI.Label(new Rect((float)(sw * 1 / 2), (float)(sh * 1 / 2), (float)0, (float)0), "Wrong Way", labelStyle1);
+        }
+        GUI.DrawTexture(new Rect(0, 0, (float)(Screen.width / 5), (float)(Screen.width / 10)), speedoMeterDial);
+        // The pointer covers 0–240 over 180°, so 120 points at 90°. Reverse speed uses its
+        // magnitude, and values past 240 are clamped by Lerp.
+        float single = currentSpeed / 240;
+        float single1;
+        if (currentSpeed >= 0)
+        {
+            single1 = Mathf.Lerp(0, 180, single);
+        }
+        else
+        {
+            single1 = Mathf.Lerp(0, 180, -single);
+        }
+        // Rotates about the dial's centre at (width/10, width/10). The rotation stays on the GUI
+        // matrix for the rest of this OnGUI call, so the pointer must be drawn last.
+        GUIUtility.RotateAroundPivot(single1, new Vector2((float)(Screen.width / 10), (float)(Screen.width / 10)));
+        GUI.DrawTexture(new Rect(0, 0, (float)(Screen.width / 5), (float)(Screen.width / 5)), speedoMeterPointer);
+    }
+
+    public virtual void OnCollisionEnter(Collision other)
+    {
+        // Contacts with objects tagged "jimen" or "Terrain" are ignored; any other hit spawns a
+        // spark and a crash sound at every contact point.
+        if (other.transform.tag != "jimen")
+        {
+            if (other.transform.tag != "Terrain")
+            {
+                if (other.transform != transform)
+                {
+                    if (other.contacts.Length != 0)
+                    {
+                        int i = 0;
+                        while (i < other.contacts.Length)
+                        {
+                            Instantiate(spark, other.contacts[i].point, Quaternion.identity);
+                            Instantiate(crashSound, other.contacts[i].point, Quaternion.identity);
+                            int i1 = i + 1;
+                            i = i1;
+                        }
+                    }
+                }
+            }
+        }
+        if (other.transform.tag != "jimen")
+        {
+            if (other.transform.tag != "Terrain")
+            {
+                // Freezes vertical movement during a non-ground collision, so the car is not
+                // lifted off the track; OnCollisionExit clears every constraint on any exit.
+                rigidbody.constraints = RigidbodyConstraints.FreezePositionY;
+            }
+        }
+    }
+
+    public virtual void OnCollisionExit(Collision other)
+    {
+        rigidbody.constraints = RigidbodyConstraints.None;
+    }
+
+    public virtual void ReRolling()
+    {
+        bool flag;
+        // Counts as rolled when roll is beyond ±15° or pitch is beyond ±30°, using 0–360 euler
+        // angles, e.g. z = 350 means -10° and is upright.
+        if ((15 < transform.localEulerAngles.z && transform.localEulerAngles.z < (float)345) || (30 < transform.localEulerAngles.x && transform.localEulerAngles.x < (float)330))
+        {
+            flag = true;
+        }
+        else
+        {
+            flag = false;
+        }
+        if (!flag)
+        {
+            timerRolling = (float)0;
+        }
+        else
+        {
+            timerRolling = timerRolling + Time.deltaTime;
+        }
+        // After more than 5 s rolled, roll and pitch are zeroed in place while yaw is kept. The
+        // timer is not reset here; it resets on the next step because the car is then upright.
+        if ((float)5 < timerRolling)
+        {
+            int num = 0;
+            Vector3 localEulerAngles = transform.localEulerAngles;
+            float y = localEulerAngles.z = (float)num;
+            Vector3 vector = transform.localEulerAngles = localEulerAngles;
+            int num1 = 0;
+            Vector3 localEulerAngles1 = transform.localEulerAngles;
+            float x = localEulerAngles1.x = (float)num1;
+            Vector3 vector1 = transform.localEulerAngles = localEulerAngles1;
+        }
+    }
+
+    public virtual void RunJudging()
+    {
+        // The waypoint list is loaded from the object tagged "Path" the first time it is empty.
+        if ((int)path.Length == 0)
+        {
+            path = ((Path)GameObject.FindGameObjectWithTag("Path").transform.root.GetComponent(typeof(Path))).paths;
+        }
+        // Waypoints more than 1000 units away are never chosen as nearest; if none is closer,
+        // index 0 is used.
+        float single = (float)1000;
+        int n = 0;
+        for (int i = 0; i < path.Length; i = i + 1)
+        {
+            float single1 = Vector3.Distance(path[i].transform.position, transform.position);
+            if (single1 < single)
+            {
+                single = single1;
+                n = i;
+            }
+        }
+        int num = 0;
+        // The target is the waypoint after the nearest one, wrapping to 0 after the last.
+        if (n == (int)path.Length - 1)
+        {
+            num = 0;
+        }
+        else
+        {
+            num = n + 1;
+        }
+        currentPath = num;
+        // Direction is judged only while the target stays the same. Moving away means the wrong
+        // way; equal distance keeps the previous judgement.
+        if (currentPath == beforePath)
+        {
+            currentDistance = Vector3.Distance(path[num].transform.position, transform.position);
+            if (beforeDistance < currentDistance)
+            {
+                runJudg = false;
+            }
+            else
+            {
+                if (beforeDistance > currentDistance)
+                {
+                    runJudg = true;
+                }
+            }
+        }
+        beforeDistance = currentDistance;
+        beforePath = currentPath;
+        if (!runJudg)
+        {
+            wrongWayTimer = wrongWayTimer + Time.deltaTime;
+        }
+        else
+        {
+            wrongWayTimer = (float)0;
+        }
+        // Wrong-way must last more than 0.3 s before the warning shows, which filters out brief
+        // jitters.
+        if ((float)0.3 < wrongWayTimer)
+        {
+            wrongWayON = true;
+        }
+        else
+        {
+            wrongWayON = false;
+        }
+    }
+
+    public virtual void OnTriggerStay(Collider other)
+    {
+        if (other.gameObject.name == "goalBefore")
+        {
+            goalBeforeStay = true;
+        }
+    }
+
+    public virtual void OnTriggerExit(Collider other)
+    {
+        bool flag = true;
+        if (other.gameObject.name == "goalBefore")
+        {
+            goalBeforeStay = false;
+        }
+        if (other.gameObject.name == "goalAfter")
+        {
+            if (goalBeforeStay == flag)
+            {
+                // Leaving the goalAfter trigger while still inside goalBefore undoes the lap, so
+                // reversing back through the line does not count twice.
+                Laps = Laps - 1;
+            }
+        }
+    }
+
+    public virtual void OnTriggerEnter(Collider other)
+    {
+        bool flag = true;
+        if (other.gameObject.name == "goalAfter")
+        {
+            if (goalBeforeStay == flag)
+            {
+                // A lap counts only when goalAfter is entered while still inside goalBefore, so
+                // the two triggers must overlap.
+                Laps = Laps + 1;
+            }
+        }
+    }
+}

@@ -1,0 +1,32 @@
+using System;
+using UnityEngine;
+using UnityScript;
+using UnityScript.Lang;
+
+[Serializable]
+public class DestroyTimer : MonoBehaviour
+{
+    public float destroyAfter;
+
+    private float timer;
+
+    public DestroyTimer()
+    {
+        destroyAfter = (float)2;
+    }
+
+    public virtual void Start()
+    {
+    }
+
+    public virtual void Update()
+    {
+        timer = timer + Time.deltaTime;
+        // The owning object is destroyed on the first frame after destroyAfter seconds (default
+        // 2).
+        if (destroyAfter <= timer)
+        {
+            Destroy(gameObject);
+        }
+    }
+}

@@ -1,0 +1,34 @@
+using System;
+using UnityEngine;
+using UnityScript;
+using UnityScript.Lang;
+
+[Serializable]
+public class Path : MonoBehaviour
+{
+    public GameObject[] paths;
+
+    public Color rayColor;
+
+    public Path()
+    {
+        rayColor = Color.white;
+    }
+
+    public virtual void OnDrawGizmos()
+    {
+        Gizmos.color = rayColor;
+        // Draws each segment from the previous waypoint to the current one with a sphere at its
+        // end. Waypoint 0 gets no sphere, and the loop is not closed from last to first.
+        for (int i = 0; i < paths.Length; i = i + 1)
+        {
+            Vector3 position = paths[i].transform.position;
+            if (i > 0)
+            {
+                Vector3 vector3 = paths[i - 1].transform.position;
+                Gizmos.DrawLine(vector3, position);
+                Gizmos.DrawWireSphere(position, (float)0.3);
+            }
+        }
+    }
+}

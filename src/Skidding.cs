@@ -1,0 +1,89 @@
+using System;
+using UnityEngine;
+using UnityScript;
+using UnityScript.Lang;
+
+[Serializable]
+public class Skidding : MonoBehaviour
+{
+    private float currentFrictionValue;
+
+    public float skidAt;
+
+    private bool skidON;
+
+    public GameObject SkidObj;
+
+    public GameObject skidSmoke;
+
+    public float smokeDepth;
+
+    public bool rearWheel;
+
+    public GameObject CarObj;
+
+    private bool audioIN;
+
+    public Skidding()
+    {
+        skidAt = (float)1.5;
+        smokeDepth = (float)0.4;
+    }
+
+    public virtual void Start()
+    {
+        bool flag = true;
+        skidSmoke.transform.position = transform.position;
+        // The smoke emitter starts at the wheel, lowered by smokeDepth (0.4 by default).
+        float single = skidSmoke.transform.position.y - smokeDepth;
+        Vector3 vector3 = skidSmoke.transform.position;
+        float y = vector3.y = single;
+        Vector3 vector31 = skidSmoke.transform.position = vector3;
+        SkidObj.renderer.enabled = false;
+        // Whether the skid object has an enabled AudioSource is read once at start; enabling it
+        // later has no effect.
+        if (((AudioSource)SkidObj.GetComponent<AudioSource>()).enabled == flag)
+        {
+            audioIN = true;
+        }
+        else
+        {
+            audioIN = false;
+        }
+    }
+
+    public virtual void Update()
+    {
+        bool flag3 = true;
+        WheelHit wheelHit = default(WheelHit);
+        ((WheelCollider)transform.GetComponent(typeof(WheelCollider))).GetGroundHit(out wheelHit);
+        currentFrictionValue = Mathf.Abs(wheelHit.sidewaysSlip);
+        float single = ((WheelCollider)transform.GetComponent(typeof(WheelCollider))).rpm;
+        // Skids when sideways slip magnitude reaches skidAt. A grounded rear wheel also skids
+        // under throttle below 300 rpm, which gives wheelspin smoke at launch.
+        if (skidAt <= currentFrictionValue || (single < 300 && ((CarController)CarObj.transform.root.GetComponent(typeof(CarController))).Sp == 1 && rearWheel == flag3 && (bool)wheelHit.collider))
+        {
+            // The sound starts only on the transition into skidding, so it is not restarted every
+            // frame.
+            if (!skidON)
+            {
+                if (audioIN == flag3)
+                {
+                    SkidObj.audio.Play();
+                }
+                skidON = true;
+            }
+            skidSmoke.particleEmitter.emit = true;
+        }
+        else
+        {
+            SkidObj.renderer.enabled = false;
+            if (audioIN == flag3)
+            {
+                SkidObj.audio.Stop();
+            }
+            skidON = false;
+            skidSmoke.particleEmitter.emit = false;
+        }
+    }
+}
