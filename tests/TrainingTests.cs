@@ -345,9 +345,7 @@ public class TrainingTests : SceneTest
     {
         var ai = Find<AICar>("rivalCar");
         var sector = GameObject.Find("BreakingSector");
-        ai.wheelRL.rpm = 70 / 0.144f;
-        Host.Frame();
-        Host.Send(sector, "OnTriggerStay", ai.GetComponent<Collider>());
+        (ai.wheelRL.brakeTorque, ai.wheelRR.brakeTorque, ai.inSector) = (100, 100, true);
         ai.wheelRL.rpm = 50 / 0.144f;
         Host.Frame();
         Host.Send(sector, "OnTriggerStay", ai.GetComponent<Collider>());

@@ -39,11 +39,10 @@ namespace UnityEngine
         public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
     }
 
+    /// <summary>The stand-in keeps no rotations as quaternions: only identity is named.</summary>
     public struct Quaternion
     {
-        public float x, y, z, w;
-
-        public static Quaternion identity => new Quaternion { w = 1 };
+        public static Quaternion identity => default;
     }
 
     public struct Color
