@@ -2,6 +2,7 @@
 // frame loop at a fixed 0.02 s step, takes the keys held and the clicks from standard input, a line
 // a frame, and prints what the scene shows whenever that changes.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
@@ -12,6 +13,8 @@ public static class Host
     public const float Step = 0.02f;
 
     static int frame;
+
+    static readonly HashSet<MonoBehaviour> started = new();
 
     public static void Main(string[] args)
     {
@@ -72,8 +75,6 @@ public static class Host
         }
         GUI.click = null;
     }
-
-    static readonly System.Collections.Generic.HashSet<MonoBehaviour> started = new();
 
     static MonoBehaviour[] Scripts() => GameObject.scene.ToArray().SelectMany(g => g.GetComponents<MonoBehaviour>()).ToArray();
 
