@@ -73,6 +73,7 @@ public class Skidding : MonoBehaviour
                 }
                 skidON = true;
             }
+            SkidObj.renderer.enabled = true;
             skidSmoke.particleEmitter.emit = true;
         }
         else

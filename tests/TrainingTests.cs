@@ -307,11 +307,11 @@ public class TrainingTests : SceneTest
         var skidding = car.WheelFL.GetComponent<Skidding>();
         car.WheelFL.groundHit = new WheelHit { collider = car.WheelFL, sidewaysSlip = -1.5f };
         Frames(3);
-        Assert.True(skidding.skidSmoke.particleEmitter.emit);
+        Assert.True(skidding.skidSmoke.particleEmitter.emit && skidding.SkidObj.renderer.enabled);
         Assert.Equal((1, true), (skidding.SkidObj.audio.timesPlayed, skidding.SkidObj.audio.isPlaying));
         car.WheelFL.groundHit.sidewaysSlip = 1;
         Host.Frame();
-        Assert.False(skidding.skidSmoke.particleEmitter.emit);
+        Assert.False(skidding.skidSmoke.particleEmitter.emit || skidding.SkidObj.renderer.enabled);
         Assert.False(skidding.SkidObj.audio.isPlaying);
     }
 
