@@ -24,16 +24,16 @@ public class BreakingSector : MonoBehaviour
             if (currentSpeed >= minCarSpeed)
             {
                 ((AICar)other.transform.root.GetComponent(typeof(AICar))).inSector = true;
-                ((AICar)other.transform.root.GetComponent(typeof(AICar))).wheelRL.motorTorque = (float)0;
-                ((AICar)other.transform.root.GetComponent(typeof(AICar))).wheelRR.motorTorque = (float)0;
+                ((AICar)other.transform.root.GetComponent(typeof(AICar))).wheelRL.motorTorque = 0;
+                ((AICar)other.transform.root.GetComponent(typeof(AICar))).wheelRR.motorTorque = 0;
                 ((AICar)other.transform.root.GetComponent(typeof(AICar))).wheelRL.brakeTorque = maxBreakTorque;
                 ((AICar)other.transform.root.GetComponent(typeof(AICar))).wheelRR.brakeTorque = maxBreakTorque;
             }
             else
             {
                 ((AICar)other.transform.root.GetComponent(typeof(AICar))).inSector = false;
-                ((AICar)other.transform.root.GetComponent(typeof(AICar))).wheelRL.brakeTorque = (float)0;
-                ((AICar)other.transform.root.GetComponent(typeof(AICar))).wheelRR.brakeTorque = (float)0;
+                ((AICar)other.transform.root.GetComponent(typeof(AICar))).wheelRL.brakeTorque = 0;
+                ((AICar)other.transform.root.GetComponent(typeof(AICar))).wheelRR.brakeTorque = 0;
             }
             ((AICar)other.transform.root.GetComponent(typeof(AICar))).isBreaking = true;
         }
@@ -45,8 +45,8 @@ public class BreakingSector : MonoBehaviour
         if (other.tag == "AI")
         {
             ((AICar)other.transform.root.GetComponent(typeof(AICar))).inSector = false;
-            ((AICar)other.transform.root.GetComponent(typeof(AICar))).wheelRL.brakeTorque = (float)0;
-            ((AICar)other.transform.root.GetComponent(typeof(AICar))).wheelRR.brakeTorque = (float)0;
+            ((AICar)other.transform.root.GetComponent(typeof(AICar))).wheelRL.brakeTorque = 0;
+            ((AICar)other.transform.root.GetComponent(typeof(AICar))).wheelRR.brakeTorque = 0;
             ((AICar)other.transform.root.GetComponent(typeof(AICar))).isBreaking = false;
         }
     }

@@ -106,7 +106,7 @@ public class CarController : MonoBehaviour
         lowSpeedSteerAngel = 10;
         highSpeedSteerAngel = 1;
         decelerationSpeed = 40;
-        maxTorque = (float)30;
+        maxTorque = 30;
         topSpeed = 150;
         maxReverseSpeed = 50;
         maxBrakeTorque = 50;
@@ -119,14 +119,14 @@ public class CarController : MonoBehaviour
         // Scales the font with screen height from a 480-pixel base, e.g. 55 on a 480-high screen
         // and 110 on 960.
         labelStyle1.fontSize = 55 * sh / 480;
-        float y = (float)-1.03;
+        float y = -1.03f;
         // Lowers the centre of mass (y = -1.03) and moves it forward (z = 0.5) so the car is
         // harder to roll; each axis is written back separately because centerOfMass returns a
         // copy.
         Vector3 centerOfMass = rigidbody.centerOfMass;
         float num = centerOfMass.y = y;
         Vector3 vector = rigidbody.centerOfMass = centerOfMass;
-        float z = (float)0.5;
+        float z = 0.5f;
         Vector3 centerOfMass1 = rigidbody.centerOfMass;
         float num1 = centerOfMass1.z = z;
         Vector3 vector1 = rigidbody.centerOfMass = centerOfMass1;
@@ -140,8 +140,8 @@ public class CarController : MonoBehaviour
     {
         myForwardFriction = WheelRR.forwardFriction.stiffness;
         mySidewayFriction = WheelRR.sidewaysFriction.stiffness;
-        slipForwardFriction = (float)0.04;
-        slipSidewayFriction = (float)0.08;
+        slipForwardFriction = 0.04f;
+        slipSidewayFriction = 0.08f;
     }
 
     public virtual void FixedUpdate()
@@ -214,9 +214,9 @@ public class CarController : MonoBehaviour
             {
                 if (Input.touchCount > 0)
                 {
-                    if (Input.GetTouch(num).position.x < (float)(sw / 6))
+                    if (Input.GetTouch(num).position.x < sw / 6)
                     {
-                        if (Input.GetTouch(num).position.y < (float)(sh / 4))
+                        if (Input.GetTouch(num).position.y < sh / 4)
                         {
                             Lp = 1;
                         }
@@ -224,11 +224,11 @@ public class CarController : MonoBehaviour
                 }
                 if (Input.touchCount > 0)
                 {
-                    if (Input.GetTouch(num).position.x > (float)(sw / 6))
+                    if (Input.GetTouch(num).position.x > sw / 6)
                     {
-                        if (Input.GetTouch(num).position.x < (float)(sw * 2 / 6))
+                        if (Input.GetTouch(num).position.x < sw * 2 / 6)
                         {
-                            if (Input.GetTouch(num).position.y < (float)(sh / 4))
+                            if (Input.GetTouch(num).position.y < sh / 4)
                             {
                                 Rp = 1;
                             }
@@ -237,9 +237,9 @@ public class CarController : MonoBehaviour
                 }
                 if (Input.touchCount > 0)
                 {
-                    if (Input.GetTouch(num).position.x > (float)(sw * 5 / 6))
+                    if (Input.GetTouch(num).position.x > sw * 5 / 6)
                     {
-                        if (Input.GetTouch(num).position.y < (float)(sh / 4))
+                        if (Input.GetTouch(num).position.y < sh / 4)
                         {
                             Sp = 1;
                         }
@@ -247,11 +247,11 @@ public class CarController : MonoBehaviour
                 }
                 if (Input.touchCount > 0)
                 {
-                    if (Input.GetTouch(num).position.x > (float)(sw * 5 / 6))
+                    if (Input.GetTouch(num).position.x > sw * 5 / 6)
                     {
-                        if (Input.GetTouch(num).position.y < (float)(sh * 2 / 4))
+                        if (Input.GetTouch(num).position.y < sh * 2 / 4)
                         {
-                            if (Input.GetTouch(num).position.y > (float)(sh / 4))
+                            if (Input.GetTouch(num).position.y > sh / 4)
                             {
                                 Bp = 1;
                             }
@@ -260,11 +260,11 @@ public class CarController : MonoBehaviour
                 }
                 if (Input.touchCount > 0)
                 {
-                    if (Input.GetTouch(num).position.x > (float)(sw * 4 / 6))
+                    if (Input.GetTouch(num).position.x > sw * 4 / 6)
                     {
-                        if (Input.GetTouch(num).position.x < (float)(sw * 5 / 6))
+                        if (Input.GetTouch(num).position.x < sw * 5 / 6)
                         {
-                            if (Input.GetTouch(num).position.y < (float)(sh / 4))
+                            if (Input.GetTouch(num).position.y < sh / 4)
                             {
                                 HBp = 1;
                             }
@@ -275,7 +275,7 @@ public class CarController : MonoBehaviour
         }
         // In game modes 2 to 5, player input is overridden with full throttle and no steering or
         // braking.
-        int gameMode = (int)(((GameController)GameControllerObj.transform.root.GetComponent(typeof(GameController))).gameMode);
+        int gameMode = ((GameController)GameControllerObj.transform.root.GetComponent(typeof(GameController))).gameMode;
         switch (gameMode)
         {
             case 2:
@@ -302,10 +302,10 @@ public class CarController : MonoBehaviour
     {
         // rpm / 60 * 360 gives degrees per second; multiplied by deltaTime it gives this frame's
         // spin, e.g. 120 rpm at 0.02 s is 14.4°.
-        WheelFLTrans.Rotate(WheelFL.rpm / 60 * 360 * Time.deltaTime, (float)0, (float)0);
-        WheelFRTrans.Rotate(WheelFR.rpm / 60 * 360 * Time.deltaTime, (float)0, (float)0);
-        WheelRLTrans.Rotate(WheelRL.rpm / 60 * 360 * Time.deltaTime, (float)0, (float)0);
-        WheelRRTrans.Rotate(WheelRR.rpm / 60 * 360 * Time.deltaTime, (float)0, (float)0);
+        WheelFLTrans.Rotate(WheelFL.rpm / 60 * 360 * Time.deltaTime, 0, 0);
+        WheelFRTrans.Rotate(WheelFR.rpm / 60 * 360 * Time.deltaTime, 0, 0);
+        WheelRLTrans.Rotate(WheelRL.rpm / 60 * 360 * Time.deltaTime, 0, 0);
+        WheelRRTrans.Rotate(WheelRR.rpm / 60 * 360 * Time.deltaTime, 0, 0);
         // Subtracting the mesh's Z euler angle offsets the steer yaw against the spin already
         // applied to the mesh.
         float num = WheelFL.steerAngle - WheelFLTrans.localEulerAngles.z;
@@ -345,8 +345,8 @@ public class CarController : MonoBehaviour
         }
         else
         {
-            WheelRL.motorTorque = (float)0;
-            WheelRR.motorTorque = (float)0;
+            WheelRL.motorTorque = 0;
+            WheelRR.motorTorque = 0;
         }
         // With no throttle or reverse input, a small rear brake torque acts as engine braking.
         if (Sp == 0 && Bp == 0)
@@ -356,8 +356,8 @@ public class CarController : MonoBehaviour
         }
         else
         {
-            WheelRL.brakeTorque = (float)0;
-            WheelRR.brakeTorque = (float)0;
+            WheelRL.brakeTorque = 0;
+            WheelRR.brakeTorque = 0;
         }
         // Steering lock fades from lowSpeedSteerAngel at rest to highSpeedSteerAngel at
         // lowestSteerAtSpeed m/s and beyond, since Lerp clamps. With the defaults, 25 m/s gives
@@ -367,17 +367,17 @@ public class CarController : MonoBehaviour
         // Right takes priority when both steering inputs are pressed.
         if (Rp == 1)
         {
-            num1 = num1 * (float)1;
+            num1 = num1 * 1;
         }
         else
         {
             if (Lp == 1)
             {
-                num1 = num1 * (float)-1;
+                num1 = num1 * -1;
             }
             else
             {
-                num1 = (float)0;
+                num1 = 0;
             }
         }
         WheelFL.steerAngle = num1;
@@ -446,8 +446,8 @@ public class CarController : MonoBehaviour
         {
             WheelFL.brakeTorque = maxBrakeTorque;
             WheelFR.brakeTorque = maxBrakeTorque;
-            WheelRL.motorTorque = (float)0;
-            WheelRR.motorTorque = (float)0;
+            WheelRL.motorTorque = 0;
+            WheelRR.motorTorque = 0;
             // Above 1 m/s the rear wheels get low stiffness so the car slides. Near standstill
             // stiffness is 1, so the car does not creep while stopped.
             if (rigidbody.velocity.magnitude > 1)
@@ -456,13 +456,13 @@ public class CarController : MonoBehaviour
             }
             else
             {
-                SetSlip((float)1, (float)1);
+                SetSlip(1, 1);
             }
         }
         else
         {
-            WheelFL.brakeTorque = (float)0;
-            WheelFR.brakeTorque = (float)0;
+            WheelFL.brakeTorque = 0;
+            WheelFR.brakeTorque = 0;
             SetSlip(myForwardFriction, mySidewayFriction);
         }
     }
@@ -528,9 +528,9 @@ public class CarController : MonoBehaviour
         bool flag = true;
         if (wrongWayON == flag && currentSpeed > 2)
         {
-            GUI.Label(new Rect((float)(sw * 1 / 2), (float)(sh * 1 / 2), (float)0, (float)0), "Wrong Way", labelStyle1);
+            GUI.Label(new Rect(sw * 1 / 2, sh * 1 / 2, 0, 0), "Wrong Way", labelStyle1);
         }
-        GUI.DrawTexture(new Rect(0, 0, (float)(Screen.width / 5), (float)(Screen.width / 10)), speedoMeterDial);
+        GUI.DrawTexture(new Rect(0, 0, Screen.width / 5, Screen.width / 10), speedoMeterDial);
         // The pointer covers 0–240 over 180°, so 120 points at 90°. Reverse speed uses its
         // magnitude, and values past 240 are clamped by Lerp.
         float single = currentSpeed / 240;
@@ -545,8 +545,8 @@ public class CarController : MonoBehaviour
         }
         // Rotates about the dial's centre at (width/10, width/10). The rotation stays on the GUI
         // matrix for the rest of this OnGUI call, so the pointer must be drawn last.
-        GUIUtility.RotateAroundPivot(single1, new Vector2((float)(Screen.width / 10), (float)(Screen.width / 10)));
-        GUI.DrawTexture(new Rect(0, 0, (float)(Screen.width / 5), (float)(Screen.width / 5)), speedoMeterPointer);
+        GUIUtility.RotateAroundPivot(single1, new Vector2(Screen.width / 10, Screen.width / 10));
+        GUI.DrawTexture(new Rect(0, 0, Screen.width / 5, Screen.width / 5), speedoMeterPointer);
     }
 
     public virtual void OnCollisionEnter(Collision other)
@@ -594,7 +594,7 @@ public class CarController : MonoBehaviour
         bool flag;
         // Counts as rolled when roll is beyond ±15° or pitch is beyond ±30°, using 0–360 euler
         // angles, e.g. z = 350 means -10° and is upright.
-        if ((15 < transform.localEulerAngles.z && transform.localEulerAngles.z < (float)345) || (30 < transform.localEulerAngles.x && transform.localEulerAngles.x < (float)330))
+        if ((15 < transform.localEulerAngles.z && transform.localEulerAngles.z < 345) || (30 < transform.localEulerAngles.x && transform.localEulerAngles.x < 330))
         {
             flag = true;
         }
@@ -604,7 +604,7 @@ public class CarController : MonoBehaviour
         }
         if (!flag)
         {
-            timerRolling = (float)0;
+            timerRolling = 0;
         }
         else
         {
@@ -612,7 +612,7 @@ public class CarController : MonoBehaviour
         }
         // After more than 5 s rolled, roll and pitch are zeroed in place while yaw is kept. The
         // timer is not reset here; it resets on the next step because the car is then upright.
-        if ((float)5 < timerRolling)
+        if (5 < timerRolling)
         {
             int num = 0;
             Vector3 localEulerAngles = transform.localEulerAngles;
@@ -628,13 +628,13 @@ public class CarController : MonoBehaviour
     public virtual void RunJudging()
     {
         // The waypoint list is loaded from the object tagged "Path" the first time it is empty.
-        if ((int)path.Length == 0)
+        if (path.Length == 0)
         {
             path = ((Path)GameObject.FindGameObjectWithTag("Path").transform.root.GetComponent(typeof(Path))).paths;
         }
         // Waypoints more than 1000 units away are never chosen as nearest; if none is closer,
         // index 0 is used.
-        float single = (float)1000;
+        float single = 1000;
         int n = 0;
         for (int i = 0; i < path.Length; i = i + 1)
         {
@@ -647,7 +647,7 @@ public class CarController : MonoBehaviour
         }
         int num = 0;
         // The target is the waypoint after the nearest one, wrapping to 0 after the last.
-        if (n == (int)path.Length - 1)
+        if (n == path.Length - 1)
         {
             num = 0;
         }
@@ -681,11 +681,11 @@ public class CarController : MonoBehaviour
         }
         else
         {
-            wrongWayTimer = (float)0;
+            wrongWayTimer = 0;
         }
         // Wrong-way must last more than 0.3 s before the warning shows, which filters out brief
         // jitters.
-        if ((float)0.3 < wrongWayTimer)
+        if (0.3f < wrongWayTimer)
         {
             wrongWayON = true;
         }

@@ -10,7 +10,7 @@ public class DestroyTimer : MonoBehaviour
 
     public DestroyTimer()
     {
-        destroyAfter = (float)2;
+        destroyAfter = 2;
     }
 
     public virtual void Start()

@@ -25,7 +25,7 @@ public class Path : MonoBehaviour
             {
                 Vector3 vector3 = paths[i - 1].transform.position;
                 Gizmos.DrawLine(vector3, position);
-                Gizmos.DrawWireSphere(position, (float)0.3);
+                Gizmos.DrawWireSphere(position, 0.3f);
             }
         }
     }

@@ -24,8 +24,8 @@ public class Skidding : MonoBehaviour
 
     public Skidding()
     {
-        skidAt = (float)1.5;
-        smokeDepth = (float)0.4;
+        skidAt = 1.5f;
+        smokeDepth = 0.4f;
     }
 
     public virtual void Start()
@@ -40,7 +40,7 @@ public class Skidding : MonoBehaviour
         SkidObj.renderer.enabled = false;
         // Whether the skid object has an enabled AudioSource is read once at start; enabling it
         // later has no effect.
-        if (((AudioSource)SkidObj.GetComponent<AudioSource>()).enabled == flag)
+        if (SkidObj.GetComponent<AudioSource>().enabled == flag)
         {
             audioIN = true;
         }
@@ -59,7 +59,7 @@ public class Skidding : MonoBehaviour
         float single = ((WheelCollider)transform.GetComponent(typeof(WheelCollider))).rpm;
         // Skids when sideways slip magnitude reaches skidAt. A grounded rear wheel also skids
         // under throttle below 300 rpm, which gives wheelspin smoke at launch.
-        if (skidAt <= currentFrictionValue || (single < 300 && ((CarController)CarObj.transform.root.GetComponent(typeof(CarController))).Sp == 1 && rearWheel == flag3 && (bool)wheelHit.collider))
+        if (skidAt <= currentFrictionValue || (single < 300 && ((CarController)CarObj.transform.root.GetComponent(typeof(CarController))).Sp == 1 && rearWheel == flag3 && wheelHit.collider))
         {
             // The sound starts only on the transition into skidding, so it is not restarted every
             // frame.
