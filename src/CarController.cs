@@ -119,17 +119,15 @@ public class CarController : MonoBehaviour
         // Scales the font with screen height from a 480-pixel base, e.g. 55 on a 480-high screen
         // and 110 on 960.
         labelStyle1.fontSize = 55 * sh / 480;
-        float y = -1.03f;
         // Lowers the centre of mass (y = -1.03) and moves it forward (z = 0.5) so the car is
         // harder to roll; each axis is written back separately because centerOfMass returns a
         // copy.
         Vector3 centerOfMass = rigidbody.centerOfMass;
-        float num = centerOfMass.y = y;
-        Vector3 vector = rigidbody.centerOfMass = centerOfMass;
-        float z = 0.5f;
-        Vector3 centerOfMass1 = rigidbody.centerOfMass;
-        float num1 = centerOfMass1.z = z;
-        Vector3 vector1 = rigidbody.centerOfMass = centerOfMass1;
+        centerOfMass.y = -1.03f;
+        rigidbody.centerOfMass = centerOfMass;
+        centerOfMass = rigidbody.centerOfMass;
+        centerOfMass.z = 0.5f;
+        rigidbody.centerOfMass = centerOfMass;
         // Must run after the wheel colliders are set up, since it records the rear wheel's
         // inspector stiffness as the value restored when the handbrake is released.
         SetValues();
@@ -146,56 +144,50 @@ public class CarController : MonoBehaviour
 
     public virtual void FixedUpdate()
     {
-        int num;
         // On Android, input comes only from touch zones; on every other OS it comes from the arrow
         // keys plus z (throttle), x (reverse) and c (handbrake).
         if (!SystemInfo.operatingSystem.Contains("Android"))
         {
             if (Input.GetKey("right"))
             {
-                num = 1;
+                Rp = 1;
             }
             else
             {
-                num = 0;
+                Rp = 0;
             }
-            Rp = num;
             if (Input.GetKey("left"))
             {
-                num = 1;
+                Lp = 1;
             }
             else
             {
-                num = 0;
+                Lp = 0;
             }
-            Lp = num;
             if (Input.GetKey("z"))
             {
-                num = 1;
+                Sp = 1;
             }
             else
             {
-                num = 0;
+                Sp = 0;
             }
-            Sp = num;
             if (Input.GetKey("x"))
             {
-                num = 1;
+                Bp = 1;
             }
             else
             {
-                num = 0;
+                Bp = 0;
             }
-            Bp = num;
             if (Input.GetKey("c"))
             {
-                num = 1;
+                HBp = 1;
             }
             else
             {
-                num = 0;
+                HBp = 0;
             }
-            HBp = num;
         }
         else
         {
@@ -210,13 +202,13 @@ public class CarController : MonoBehaviour
             // sixth steers right, right sixth throttles, and the sixth before it is handbrake.
             // Reverse is the right sixth between one quarter and one half of the height. A touch
             // exactly on a boundary falls in no zone, because the checks use strict comparisons.
-            for (num = 0; num < Input.touchCount; num = num + 1)
+            for (int i = 0; i < Input.touchCount; i = i + 1)
             {
                 if (Input.touchCount > 0)
                 {
-                    if (Input.GetTouch(num).position.x < sw / 6)
+                    if (Input.GetTouch(i).position.x < sw / 6)
                     {
-                        if (Input.GetTouch(num).position.y < sh / 4)
+                        if (Input.GetTouch(i).position.y < sh / 4)
                         {
                             Lp = 1;
                         }
@@ -224,11 +216,11 @@ public class CarController : MonoBehaviour
                 }
                 if (Input.touchCount > 0)
                 {
-                    if (Input.GetTouch(num).position.x > sw / 6)
+                    if (Input.GetTouch(i).position.x > sw / 6)
                     {
-                        if (Input.GetTouch(num).position.x < sw * 2 / 6)
+                        if (Input.GetTouch(i).position.x < sw * 2 / 6)
                         {
-                            if (Input.GetTouch(num).position.y < sh / 4)
+                            if (Input.GetTouch(i).position.y < sh / 4)
                             {
                                 Rp = 1;
                             }
@@ -237,9 +229,9 @@ public class CarController : MonoBehaviour
                 }
                 if (Input.touchCount > 0)
                 {
-                    if (Input.GetTouch(num).position.x > sw * 5 / 6)
+                    if (Input.GetTouch(i).position.x > sw * 5 / 6)
                     {
-                        if (Input.GetTouch(num).position.y < sh / 4)
+                        if (Input.GetTouch(i).position.y < sh / 4)
                         {
                             Sp = 1;
                         }
@@ -247,11 +239,11 @@ public class CarController : MonoBehaviour
                 }
                 if (Input.touchCount > 0)
                 {
-                    if (Input.GetTouch(num).position.x > sw * 5 / 6)
+                    if (Input.GetTouch(i).position.x > sw * 5 / 6)
                     {
-                        if (Input.GetTouch(num).position.y < sh * 2 / 4)
+                        if (Input.GetTouch(i).position.y < sh * 2 / 4)
                         {
-                            if (Input.GetTouch(num).position.y > sh / 4)
+                            if (Input.GetTouch(i).position.y > sh / 4)
                             {
                                 Bp = 1;
                             }
@@ -260,11 +252,11 @@ public class CarController : MonoBehaviour
                 }
                 if (Input.touchCount > 0)
                 {
-                    if (Input.GetTouch(num).position.x > sw * 4 / 6)
+                    if (Input.GetTouch(i).position.x > sw * 4 / 6)
                     {
-                        if (Input.GetTouch(num).position.x < sw * 5 / 6)
+                        if (Input.GetTouch(i).position.x < sw * 5 / 6)
                         {
-                            if (Input.GetTouch(num).position.y < sh / 4)
+                            if (Input.GetTouch(i).position.y < sh / 4)
                             {
                                 HBp = 1;
                             }
@@ -308,14 +300,12 @@ public class CarController : MonoBehaviour
         WheelRRTrans.Rotate(WheelRR.rpm / 60 * 360 * Time.deltaTime, 0, 0);
         // Subtracting the mesh's Z euler angle offsets the steer yaw against the spin already
         // applied to the mesh.
-        float num = WheelFL.steerAngle - WheelFLTrans.localEulerAngles.z;
         Vector3 localEulerAngles = WheelFLTrans.localEulerAngles;
-        float y = localEulerAngles.y = num;
-        Vector3 vector = WheelFLTrans.localEulerAngles = localEulerAngles;
-        float num1 = WheelFR.steerAngle - WheelFRTrans.localEulerAngles.z;
-        Vector3 localEulerAngles1 = WheelFRTrans.localEulerAngles;
-        float num2 = localEulerAngles1.y = num1;
-        Vector3 vector1 = WheelFRTrans.localEulerAngles = localEulerAngles1;
+        localEulerAngles.y = WheelFL.steerAngle - WheelFLTrans.localEulerAngles.z;
+        WheelFLTrans.localEulerAngles = localEulerAngles;
+        localEulerAngles = WheelFRTrans.localEulerAngles;
+        localEulerAngles.y = WheelFR.steerAngle - WheelFRTrans.localEulerAngles.z;
+        WheelFRTrans.localEulerAngles = localEulerAngles;
         WheelPosition();
         EngineSound();
         RunJudging();
@@ -433,7 +423,6 @@ public class CarController : MonoBehaviour
 
     public virtual void HandBrake()
     {
-        bool vvalue = true;
         if (HBp == 1)
         {
             braked = true;
@@ -442,7 +431,7 @@ public class CarController : MonoBehaviour
         {
             braked = false;
         }
-        if (braked == vvalue)
+        if (braked)
         {
             WheelFL.brakeTorque = maxBrakeTorque;
             WheelFR.brakeTorque = maxBrakeTorque;
@@ -473,22 +462,18 @@ public class CarController : MonoBehaviour
     /// </summary>
     public virtual void SetSlip(float currentForwardFriction, float currentSidewayFriction)
     {
-        float num = currentForwardFriction;
         WheelFrictionCurve forwardFriction = WheelRR.forwardFriction;
-        float num1 = forwardFriction.stiffness = num;
-        WheelFrictionCurve wheelFrictionCurve = WheelRR.forwardFriction = forwardFriction;
-        float num2 = currentForwardFriction;
-        WheelFrictionCurve wheelFrictionCurve1 = WheelRL.forwardFriction;
-        float num3 = wheelFrictionCurve1.stiffness = num2;
-        WheelFrictionCurve forwardFriction1 = WheelRL.forwardFriction = wheelFrictionCurve1;
-        float num4 = currentSidewayFriction;
-        WheelFrictionCurve wheelFrictionCurve2 = WheelRR.sidewaysFriction;
-        float num5 = wheelFrictionCurve2.stiffness = num4;
-        WheelFrictionCurve sidewaysFriction = WheelRR.sidewaysFriction = wheelFrictionCurve2;
-        float num6 = currentSidewayFriction;
-        WheelFrictionCurve wheelFrictionCurve3 = WheelRL.sidewaysFriction;
-        float num7 = wheelFrictionCurve3.stiffness = num6;
-        WheelFrictionCurve sidewaysFriction1 = WheelRL.sidewaysFriction = wheelFrictionCurve3;
+        forwardFriction.stiffness = currentForwardFriction;
+        WheelRR.forwardFriction = forwardFriction;
+        forwardFriction = WheelRL.forwardFriction;
+        forwardFriction.stiffness = currentForwardFriction;
+        WheelRL.forwardFriction = forwardFriction;
+        WheelFrictionCurve sidewaysFriction = WheelRR.sidewaysFriction;
+        sidewaysFriction.stiffness = currentSidewayFriction;
+        WheelRR.sidewaysFriction = sidewaysFriction;
+        sidewaysFriction = WheelRL.sidewaysFriction;
+        sidewaysFriction.stiffness = currentSidewayFriction;
+        WheelRL.sidewaysFriction = sidewaysFriction;
     }
 
     public virtual void EngineSound()
@@ -497,8 +482,7 @@ public class CarController : MonoBehaviour
         // Finds the first gear whose threshold is above the current speed. gearRatio must be
         // ascending and its last entry must exceed the top reachable speed; otherwise n equals
         // Length and gearRatio[n] is out of range.
-        int[] numArray = gearRatio;
-        while (n < numArray.Length)
+        while (n < gearRatio.Length)
         {
             if (gearRatio[n] > currentSpeed)
             {
@@ -507,7 +491,6 @@ public class CarController : MonoBehaviour
             n = n + 1;
         }
         float single = 0;
-        float single1 = 0;
         if (n != 0)
         {
             single = gearRatio[n - 1];
@@ -516,17 +499,15 @@ public class CarController : MonoBehaviour
         {
             single = 0;
         }
-        single1 = gearRatio[n];
+        float single1 = gearRatio[n];
         // Pitch rises from 1 to 2 across each gear band, e.g. between 40 and 80 a speed of 60
         // gives pitch 1.5.
-        float single2 = (Mathf.Abs(currentSpeed) - single) / (single1 - single) + 1;
-        audio.pitch = single2;
+        audio.pitch = (Mathf.Abs(currentSpeed) - single) / (single1 - single) + 1;
     }
 
     public virtual void OnGUI()
     {
-        bool flag = true;
-        if (wrongWayON == flag && currentSpeed > 2)
+        if (wrongWayON && currentSpeed > 2)
         {
             GUI.Label(new Rect(sw * 1 / 2, sh * 1 / 2, 0, 0), "Wrong Way", labelStyle1);
         }
@@ -566,8 +547,7 @@ public class CarController : MonoBehaviour
                         {
                             Instantiate(spark, other.contacts[i].point, Quaternion.identity);
                             Instantiate(crashSound, other.contacts[i].point, Quaternion.identity);
-                            int i1 = i + 1;
-                            i = i1;
+                            i = i + 1;
                         }
                     }
                 }
@@ -614,14 +594,12 @@ public class CarController : MonoBehaviour
         // timer is not reset here; it resets on the next step because the car is then upright.
         if (5 < timerRolling)
         {
-            int num = 0;
             Vector3 localEulerAngles = transform.localEulerAngles;
-            float y = localEulerAngles.z = (float)num;
-            Vector3 vector = transform.localEulerAngles = localEulerAngles;
-            int num1 = 0;
-            Vector3 localEulerAngles1 = transform.localEulerAngles;
-            float x = localEulerAngles1.x = (float)num1;
-            Vector3 vector1 = transform.localEulerAngles = localEulerAngles1;
+            localEulerAngles.z = 0;
+            transform.localEulerAngles = localEulerAngles;
+            localEulerAngles = transform.localEulerAngles;
+            localEulerAngles.x = 0;
+            transform.localEulerAngles = localEulerAngles;
         }
     }
 
@@ -705,14 +683,13 @@ public class CarController : MonoBehaviour
 
     public virtual void OnTriggerExit(Collider other)
     {
-        bool flag = true;
         if (other.gameObject.name == "goalBefore")
         {
             goalBeforeStay = false;
         }
         if (other.gameObject.name == "goalAfter")
         {
-            if (goalBeforeStay == flag)
+            if (goalBeforeStay)
             {
                 // Leaving the goalAfter trigger while still inside goalBefore undoes the lap, so
                 // reversing back through the line does not count twice.
@@ -723,10 +700,9 @@ public class CarController : MonoBehaviour
 
     public virtual void OnTriggerEnter(Collider other)
     {
-        bool flag = true;
         if (other.gameObject.name == "goalAfter")
         {
-            if (goalBeforeStay == flag)
+            if (goalBeforeStay)
             {
                 // A lap counts only when goalAfter is entered while still inside goalBefore, so
                 // the two triggers must overlap.

@@ -30,17 +30,15 @@ public class Skidding : MonoBehaviour
 
     public virtual void Start()
     {
-        bool flag = true;
         skidSmoke.transform.position = transform.position;
         // The smoke emitter starts at the wheel, lowered by smokeDepth (0.4 by default).
-        float single = skidSmoke.transform.position.y - smokeDepth;
-        Vector3 vector3 = skidSmoke.transform.position;
-        float y = vector3.y = single;
-        Vector3 vector31 = skidSmoke.transform.position = vector3;
+        Vector3 position = skidSmoke.transform.position;
+        position.y = skidSmoke.transform.position.y - smokeDepth;
+        skidSmoke.transform.position = position;
         SkidObj.renderer.enabled = false;
         // Whether the skid object has an enabled AudioSource is read once at start; enabling it
         // later has no effect.
-        if (SkidObj.GetComponent<AudioSource>().enabled == flag)
+        if (SkidObj.GetComponent<AudioSource>().enabled)
         {
             audioIN = true;
         }
@@ -52,20 +50,19 @@ public class Skidding : MonoBehaviour
 
     public virtual void Update()
     {
-        bool flag3 = true;
         WheelHit wheelHit = default(WheelHit);
         ((WheelCollider)transform.GetComponent(typeof(WheelCollider))).GetGroundHit(out wheelHit);
         currentFrictionValue = Mathf.Abs(wheelHit.sidewaysSlip);
         float single = ((WheelCollider)transform.GetComponent(typeof(WheelCollider))).rpm;
         // Skids when sideways slip magnitude reaches skidAt. A grounded rear wheel also skids
         // under throttle below 300 rpm, which gives wheelspin smoke at launch.
-        if (skidAt <= currentFrictionValue || (single < 300 && ((CarController)CarObj.transform.root.GetComponent(typeof(CarController))).Sp == 1 && rearWheel == flag3 && wheelHit.collider))
+        if (skidAt <= currentFrictionValue || (single < 300 && ((CarController)CarObj.transform.root.GetComponent(typeof(CarController))).Sp == 1 && rearWheel && wheelHit.collider))
         {
             // The sound starts only on the transition into skidding, so it is not restarted every
             // frame.
             if (!skidON)
             {
-                if (audioIN == flag3)
+                if (audioIN)
                 {
                     SkidObj.audio.Play();
                 }
@@ -77,7 +74,7 @@ public class Skidding : MonoBehaviour
         else
         {
             SkidObj.renderer.enabled = false;
-            if (audioIN == flag3)
+            if (audioIN)
             {
                 SkidObj.audio.Stop();
             }
