@@ -14,10 +14,6 @@ public class AICar : MonoBehaviour
 
     public WheelCollider wheelRR;
 
-    public AICar()
-    {
-    }
-
     public virtual void FixedUpdate()
     {
         // Worked out of the rear-left wheel as CarController.Control does, so that a braking

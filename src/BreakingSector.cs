@@ -8,10 +8,6 @@ public class BreakingSector : MonoBehaviour
 
     public float minCarSpeed;
 
-    public BreakingSector()
-    {
-    }
-
     public virtual void OnTriggerStay(Collider other)
     {
         if (other.tag == "AI")

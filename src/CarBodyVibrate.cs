@@ -4,10 +4,6 @@ using UnityEngine;
 [Serializable]
 public class CarBodyVibrate : MonoBehaviour
 {
-    public CarBodyVibrate()
-    {
-    }
-
     public virtual void Start()
     {
     }
