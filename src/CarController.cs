@@ -352,26 +352,26 @@ public class CarController : MonoBehaviour
         // Steering lock fades from lowSpeedSteerAngel at rest to highSpeedSteerAngel at
         // lowestSteerAtSpeed m/s and beyond, since Lerp clamps. With the defaults, 25 m/s gives
         // 5.5°.
-        float num = rigidbody.velocity.magnitude / lowestSteerAtSpeed;
-        float num1 = Mathf.Lerp(lowSpeedSteerAngel, highSpeedSteerAngel, num);
+        float speedRatio = rigidbody.velocity.magnitude / lowestSteerAtSpeed;
+        float steerAngle = Mathf.Lerp(lowSpeedSteerAngel, highSpeedSteerAngel, speedRatio);
         // Right takes priority when both steering inputs are pressed.
         if (Rp == 1)
         {
-            num1 = num1 * 1;
+            steerAngle = steerAngle * 1;
         }
         else
         {
             if (Lp == 1)
             {
-                num1 = num1 * -1;
+                steerAngle = steerAngle * -1;
             }
             else
             {
-                num1 = 0;
+                steerAngle = 0;
             }
         }
-        WheelFL.steerAngle = num1;
-        WheelFR.steerAngle = num1;
+        WheelFL.steerAngle = steerAngle;
+        WheelFR.steerAngle = steerAngle;
     }
 
     public virtual void WheelPosition()
@@ -490,19 +490,19 @@ public class CarController : MonoBehaviour
             }
             n = n + 1;
         }
-        float single = 0;
+        float lowerSpeed = 0;
         if (n != 0)
         {
-            single = gearRatio[n - 1];
+            lowerSpeed = gearRatio[n - 1];
         }
         else
         {
-            single = 0;
+            lowerSpeed = 0;
         }
-        float single1 = gearRatio[n];
+        float upperSpeed = gearRatio[n];
         // Pitch rises from 1 to 2 across each gear band, e.g. between 40 and 80 a speed of 60
         // gives pitch 1.5.
-        audio.pitch = (Mathf.Abs(currentSpeed) - single) / (single1 - single) + 1;
+        audio.pitch = (Mathf.Abs(currentSpeed) - lowerSpeed) / (upperSpeed - lowerSpeed) + 1;
     }
 
     public virtual void OnGUI()
@@ -514,19 +514,19 @@ public class CarController : MonoBehaviour
         GUI.DrawTexture(new Rect(0, 0, Screen.width / 5, Screen.width / 10), speedoMeterDial);
         // The pointer covers 0–240 over 180°, so 120 points at 90°. Reverse speed uses its
         // magnitude, and values past 240 are clamped by Lerp.
-        float single = currentSpeed / 240;
-        float single1;
+        float dialFraction = currentSpeed / 240;
+        float pointerAngle;
         if (currentSpeed >= 0)
         {
-            single1 = Mathf.Lerp(0, 180, single);
+            pointerAngle = Mathf.Lerp(0, 180, dialFraction);
         }
         else
         {
-            single1 = Mathf.Lerp(0, 180, -single);
+            pointerAngle = Mathf.Lerp(0, 180, -dialFraction);
         }
         // Rotates about the dial's centre at (width/10, width/10). The rotation stays on the GUI
         // matrix for the rest of this OnGUI call, so the pointer must be drawn last.
-        GUIUtility.RotateAroundPivot(single1, new Vector2(Screen.width / 10, Screen.width / 10));
+        GUIUtility.RotateAroundPivot(pointerAngle, new Vector2(Screen.width / 10, Screen.width / 10));
         GUI.DrawTexture(new Rect(0, 0, Screen.width / 5, Screen.width / 5), speedoMeterPointer);
     }
 
@@ -571,18 +571,18 @@ public class CarController : MonoBehaviour
 
     public virtual void ReRolling()
     {
-        bool flag;
+        bool rolled;
         // Counts as rolled when roll is beyond ±15° or pitch is beyond ±30°, using 0–360 euler
         // angles, e.g. z = 350 means -10° and is upright.
         if ((15 < transform.localEulerAngles.z && transform.localEulerAngles.z < 345) || (30 < transform.localEulerAngles.x && transform.localEulerAngles.x < 330))
         {
-            flag = true;
+            rolled = true;
         }
         else
         {
-            flag = false;
+            rolled = false;
         }
-        if (!flag)
+        if (!rolled)
         {
             timerRolling = 0;
         }
@@ -612,33 +612,33 @@ public class CarController : MonoBehaviour
         }
         // Waypoints more than 1000 units away are never chosen as nearest; if none is closer,
         // index 0 is used.
-        float single = 1000;
-        int n = 0;
+        float nearestDistance = 1000;
+        int nearest = 0;
         for (int i = 0; i < path.Length; i = i + 1)
         {
-            float single1 = Vector3.Distance(path[i].transform.position, transform.position);
-            if (single1 < single)
+            float distance = Vector3.Distance(path[i].transform.position, transform.position);
+            if (distance < nearestDistance)
             {
-                single = single1;
-                n = i;
+                nearestDistance = distance;
+                nearest = i;
             }
         }
-        int num = 0;
+        int target = 0;
         // The target is the waypoint after the nearest one, wrapping to 0 after the last.
-        if (n == path.Length - 1)
+        if (nearest == path.Length - 1)
         {
-            num = 0;
+            target = 0;
         }
         else
         {
-            num = n + 1;
+            target = nearest + 1;
         }
-        currentPath = num;
+        currentPath = target;
         // Direction is judged only while the target stays the same. Moving away means the wrong
         // way; equal distance keeps the previous judgement.
         if (currentPath == beforePath)
         {
-            currentDistance = Vector3.Distance(path[num].transform.position, transform.position);
+            currentDistance = Vector3.Distance(path[target].transform.position, transform.position);
             if (beforeDistance < currentDistance)
             {
                 runJudg = false;

@@ -49,11 +49,11 @@ public class MenuController : MonoBehaviour {
         CarBody_M_Material.mainTexture = CarBody_M_Texture[ran1];
         
         int ran2 = UnityEngine.Random.Range(0,3);//random wings
-        String[] windName = {"wing1","wing2","wing3"};
+        String[] wingName = {"wing1","wing2","wing3"};
               
         // Only one wing child is switched on here; the wing objects must start with renderers
         // disabled for a single wing to show.
-        car_M_Wings.transform.FindChild(windName[ran2]).gameObject.renderer.enabled = true;
+        car_M_Wings.transform.FindChild(wingName[ran2]).gameObject.renderer.enabled = true;
         
         // Rival texture array also needs at least four entries.
         int ran3 = UnityEngine.Random.Range(0,4);//random Rival Material

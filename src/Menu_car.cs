@@ -9,9 +9,9 @@ public class Menu_car : MonoBehaviour {
     // Update is called once per frame
     public virtual void  Update (){
         // Sways between -1 and 1 on x, about one cycle every 6.28 seconds.
-        float y = 0 + Mathf.Sin(Time.time*1)*1;
+        float x = 0 + Mathf.Sin(Time.time*1)*1;
          Vector3 pos = transform.position;
-         pos.x = y;
+         pos.x = x;
          transform.position = pos;  
     }
 }

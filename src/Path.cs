@@ -23,8 +23,8 @@ public class Path : MonoBehaviour
             Vector3 position = paths[i].transform.position;
             if (i > 0)
             {
-                Vector3 vector3 = paths[i - 1].transform.position;
-                Gizmos.DrawLine(vector3, position);
+                Vector3 previousPosition = paths[i - 1].transform.position;
+                Gizmos.DrawLine(previousPosition, position);
                 Gizmos.DrawWireSphere(position, 0.3f);
             }
         }

@@ -53,10 +53,10 @@ public class Skidding : MonoBehaviour
         WheelHit wheelHit = default(WheelHit);
         ((WheelCollider)transform.GetComponent(typeof(WheelCollider))).GetGroundHit(out wheelHit);
         currentFrictionValue = Mathf.Abs(wheelHit.sidewaysSlip);
-        float single = ((WheelCollider)transform.GetComponent(typeof(WheelCollider))).rpm;
+        float rpm = ((WheelCollider)transform.GetComponent(typeof(WheelCollider))).rpm;
         // Skids when sideways slip magnitude reaches skidAt. A grounded rear wheel also skids
         // under throttle below 300 rpm, which gives wheelspin smoke at launch.
-        if (skidAt <= currentFrictionValue || (single < 300 && ((CarController)CarObj.transform.root.GetComponent(typeof(CarController))).Sp == 1 && rearWheel && wheelHit.collider))
+        if (skidAt <= currentFrictionValue || (rpm < 300 && ((CarController)CarObj.transform.root.GetComponent(typeof(CarController))).Sp == 1 && rearWheel && wheelHit.collider))
         {
             // The sound starts only on the transition into skidding, so it is not restarted every
             // frame.
